@@ -1,0 +1,6 @@
+namespace Artech.Security.API {
+   public class SdtConnection
+   {
+   }
+
+}
