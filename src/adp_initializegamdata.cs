@@ -43,6 +43,11 @@ namespace Artech.Security.API {
       private String A36SysParId ;
       private String A37SysParVal ;
 
+      public static void Main( string[] args )
+      {
+         new dp_initializegamdatainternal().execute( args.Length > 0 ? args[0] : "", args.Length > 1 ? args[1] : "", args.Length > 2 ? args[2] : "") ;
+      }
+
       /// <summary>
       /// A standalone entry point creates its own context and loads the data stores. IsMain marks
       /// that this instance must close the connections itself.
