@@ -146,6 +146,7 @@ namespace Artech.Security.API {
          if ( AV12gamExists )
          {
             new gamconnectasadministrator(context ).execute(  AV8AdminUserName,  AV9AdminUserPass, out  AV13IsOK, out  AV11Errors) ;
+            if ( ! AV13IsOK ) AV10ErrorMessage = AV11Errors[0].gxTpr_Message;
          }
          if ( AV13IsOK )
          {
@@ -203,8 +204,8 @@ namespace Artech.Security.API {
          P00JA2_A37SysParVal = new String[] {""} ;
          A36SysParId = "";
          A37SysParVal = "";
-         // The errors collection is filled only by the administrator sign-in. It is not included
-         // in the error output below, which prints only ErrorMessage.
+         // The errors collection is filled only by the administrator sign-in, whose message the
+         // error output prints as ErrorMessage.
          AV11Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "artech.security");
          AV16RepositoryCreate = new SdtRepositoryCreateSDT(context);
          AV18RepositoryNewOut = new SdtRepositoryCreateNewSDT(context);
