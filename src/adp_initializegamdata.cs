@@ -110,9 +110,7 @@ namespace Artech.Security.API {
          catch ( Exception e )
          {
             GXUtil.SaveToEventLog("GeneXus 15 U12 - Trunk", e);
-            // Rethrowing with "throw e" resets the stack trace. The event log entry written above
-            // still holds the original exception.
-            throw e;
+            throw;
          }
       }
 
